@@ -92,7 +92,8 @@ namespace EWatchView
 				if (client != null)
 				{
 					// The timeout wakes the read so stopRunning is checked. Timeouts arrive as a
-					// wrapped SocketException with TimedOut and are skipped.
+					// wrapped SocketException with TimedOut, or WouldBlock under Mono, and are
+					// skipped.
 					client.Client.ReceiveTimeout = 2000;
 					var stream = client.GetStream();
 					SendCommand(stream, "receive");
@@ -113,6 +114,7 @@ namespace EWatchView
 								switch (se.SocketErrorCode)
 								{
 									case SocketError.TimedOut:
+									case SocketError.WouldBlock:
 										continue;
 								}
 							}

@@ -4,6 +4,7 @@ using System.ServiceProcess;
 using System.Threading;
 using log4net.Config;
 using EWatch.Watchers;
+using EWatch.Server;
 
 namespace EWatch
 {
@@ -19,6 +20,7 @@ namespace EWatch
         private Configuration config;
         private WatchThread watcher;
         private Thread worker;
+        private CommandServer server;
 
         public EWService() 
         {
@@ -29,6 +31,8 @@ namespace EWatch
             XmlConfigurator.Configure(new System.IO.FileInfo("Log4net.Config.xml"));
 
             log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+
+            CanPauseAndContinue = true;
         }
 
         protected override void OnStart(string[] args)
@@ -92,6 +96,9 @@ namespace EWatch
 
                 worker = new Thread(watcher.Start);
                 worker.Start();
+
+                server = new CommandServer(CommandServer.DefaultPort);
+                server.Start();
                 
                 log.Info("Started");
             }
@@ -108,6 +115,7 @@ namespace EWatch
             {
                 watcher.Stop();
                 worker.Join();
+                server.Stop();
 
                 log.Info("Stopped");
             }

@@ -6,6 +6,7 @@ using System.Threading;
 using EWatch.Actions;
 using EWatch.Models.Configurations;
 using log4net;
+using EWatch.Server;
 
 namespace EWatch.Watchers
 {
@@ -39,6 +40,7 @@ namespace EWatch.Watchers
 				{
 					if (actionTable.IsMatch(data))
 					{
+						CommandServer.Notify(data);
 						ExecuteAction(actionTable.Actions, data);
 						break;
 					}

@@ -92,7 +92,8 @@ namespace EWatch.Watchers
 				var l_list = this.config.File;
 				foreach (string name in l_list.Keys)
 				{
-					var watcher = new FileWatcher(name, Encoding.UTF8, l_list[name]);
+					var fae = FileAndEncoding.Parse(name);
+					var watcher = new FileWatcher(fae.File, fae.Encoding, l_list[name]);
 					this.watchers.Add(watcher);
 				}
 			}
