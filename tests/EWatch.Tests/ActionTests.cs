@@ -101,7 +101,9 @@ namespace EWatch.Tests
 					using (var service = new TestService(config))
 					{
 						Append(file, "report disk full");
-						string report = tracker.StandardOutput.ReadLine();
+						var read = tracker.StandardOutput.ReadLineAsync();
+						Assert.True(read.Wait(15000), service.Logged());
+						string report = read.Result;
 						Assert.Contains("\"project\": \"Beta\", \"summary\": \"report disk full\"", report);
 						Assert.Contains("source:\\t" + file + "\\r\\nreport disk full", report);
 

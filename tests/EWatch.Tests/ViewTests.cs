@@ -34,7 +34,7 @@ namespace EWatch.Tests
 				});
 				thread.SetApartmentState(ApartmentState.STA);
 				thread.Start();
-				ready.WaitOne();
+				Assert.True(ready.WaitOne(20000), "the window did not open");
 			}
 
 			public T Ui<T>(Func<T> func)

@@ -87,7 +87,8 @@ namespace EWatch.Tests
 			{
 				Assert.True(service.CanPauseAndContinue);
 				service.Pause();
-				Thread.Sleep(1200);
+				// the poll loop finishes the round it is in
+				Thread.Sleep(2000);
 				Append(file, "while paused");
 				Thread.Sleep(2500);
 				Assert.DoesNotContain("while paused", service.Logged());
