@@ -89,7 +89,10 @@ namespace EWatch.Tests
 			{
 				try
 				{
+					var reports = new System.Collections.Concurrent.ConcurrentQueue<string>();
+					tracker.OutputDataReceived += (s, e) => { if (e.Data != null) reports.Enqueue(e.Data); };
 					tracker.ErrorDataReceived += (s, e) => { };
+					tracker.BeginOutputReadLine();
 					tracker.BeginErrorReadLine();
 					Thread.Sleep(1000);
 					string file = NewFile();
@@ -101,9 +104,8 @@ namespace EWatch.Tests
 					using (var service = new TestService(config))
 					{
 						Append(file, "report disk full");
-						var read = tracker.StandardOutput.ReadLineAsync();
-						Assert.True(read.Wait(15000), service.Logged());
-						string report = read.Result;
+						string report = null;
+						Assert.True(WaitFor(() => reports.TryPeek(out report)), service.Logged());
 						Assert.Contains("\"project\": \"Beta\", \"summary\": \"report disk full\"", report);
 						Assert.Contains("source:\\t" + file + "\\r\\nreport disk full", report);
 
