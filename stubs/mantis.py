@@ -7,7 +7,7 @@
 #   python3 stubs/mantis.py --port 8989 --user USER --password PASS --project 1=Alpha --project 2=Beta
 #
 # BaseUrl in the action is then http://localhost:8989/
-import argparse, html, json, secrets, sys
+import argparse, html, json, secrets
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs
 
@@ -16,9 +16,6 @@ sessions = {}  # cookie value -> {"project": id, "token": str}
 
 
 class Handler(BaseHTTPRequestHandler):
-    def do_GET(self):
-        self.do_POST()
-
     def do_POST(self):
         length = int(self.headers.get("Content-Length") or 0)
         form = {k: v[0] for k, v in parse_qs(self.rfile.read(length).decode("utf-8")).items()}
@@ -75,9 +72,6 @@ class Handler(BaseHTTPRequestHandler):
             self.send_header("Set-Cookie", "MANTIS_STRING_COOKIE=%s; path=/" % cookie)
         self.end_headers()
         self.wfile.write(data)
-
-    def log_message(self, format, *a):
-        sys.stderr.write("%s\n" % (format % a))
 
 
 if __name__ == "__main__":

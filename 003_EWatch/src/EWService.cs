@@ -97,7 +97,7 @@ namespace EWatch
                 worker = new Thread(watcher.Start);
                 worker.Start();
 
-                server = new CommandServer(CommandServer.DefaultPort);
+                server = new CommandServer();
                 server.Start();
                 
                 log.Info("Started");

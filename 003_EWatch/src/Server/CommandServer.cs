@@ -16,7 +16,10 @@ namespace EWatch.Server
 	/// </summary>
 	public class CommandServer
 	{
-		public const int DefaultPort = 31301;
+		/// <summary>
+		/// The port that EWatchCLI and EWatchView connect to by default.
+		/// </summary>
+		private const int PORT = 31301;
 
 		/// <summary>
 		/// As many entries as EWatchView's list holds.
@@ -28,13 +31,7 @@ namespace EWatch.Server
 		private static readonly BaseCommand[] commands = { new GetCommand(), new ReceiveCommand(), new CloseCommand() };
 
 		private log4net.ILog log = log4net.LogManager.GetLogger(typeof(CommandServer));
-		private int port;
 		private TcpListener listener;
-
-		public CommandServer(int port)
-		{
-			this.port = port;
-		}
 
 		/// <summary>
 		/// Keeps the entry for "get" and writes it to every connection that sent "receive".
@@ -79,7 +76,7 @@ namespace EWatch.Server
 
 		public void Start()
 		{
-			this.listener = new TcpListener(IPAddress.Any, this.port);
+			this.listener = new TcpListener(IPAddress.Any, PORT);
 			this.listener.Start();
 			Thread thread = new Thread(AcceptThread);
 			thread.IsBackground = true;
