@@ -124,15 +124,16 @@ namespace EWatchView
 		
 		delegate void AddItemDelegate(LogData data);
 		/// <summary>
-		/// Called from the receiver thread. Invoke blocks it until the item is added on the UI
-		/// thread, which is the only thread that touches the list and the set.
+		/// Called from the receiver thread. BeginInvoke hands the item to the UI thread, which is the
+		/// only thread that touches the list and the set, without waiting for it: the UI thread may
+		/// be joining the receiver thread in Disconnect.
 		/// </summary>
 		public void AddLogData(LogData data)
 		{
 			Action a = () => AddItem(data);
 			if (this.InvokeRequired)
 			{
-				this.Invoke(a);
+				this.BeginInvoke(a);
 			} else {
 				a();
 			}
@@ -193,19 +194,27 @@ namespace EWatchView
 		
 		void ToolStripButton1Click(object sender, EventArgs e)
 		{
-			var form = new FormSetting();
-			form.SetData(config);
-			if (form.ShowDialog() == DialogResult.OK)
+			using (var form = new FormSetting())
 			{
-				form.GetData(config);
-				config.Save();
-				SetFonts();
-				Reconnect();
+				form.SetData(config);
+				if (form.ShowDialog() == DialogResult.OK)
+				{
+					form.GetData(config);
+					config.Save();
+					SetFonts();
+					Reconnect();
+				}
 			}
 		}
 		
 		void SetFonts()
 		{
+			// The fonts of the last call are set together, so both are released together.
+			if (_font != null)
+			{
+				_font.Dispose();
+				_fontSmall.Dispose();
+			}
 			_font = new Font(config.FontName, config.FontSize);
 			_fontSmall = new Font(config.FontName, config.FontSize * 0.8f);
 			// Must match the layout in DisplayLogData: header at Y+4, then the message, then 4 px.

@@ -61,7 +61,6 @@ namespace EWatchView
 
 		TcpClient Connect(string host, int port)
 		{
-			var client = new TcpClient();
 			var addrs = Dns.GetHostAddresses(_host);
 			foreach (var addr in addrs)
 			{
@@ -69,7 +68,16 @@ namespace EWatchView
 				// thread ends without connecting.
 				if (addr.AddressFamily == AddressFamily.InterNetwork)
 				{
-					client.Connect(new IPEndPoint(addr, port));
+					var client = new TcpClient();
+					try
+					{
+						client.Connect(new IPEndPoint(addr, port));
+					}
+					catch (Exception)
+					{
+						client.Close();
+						throw;
+					}
 					return client;
 				}
 			}

@@ -137,10 +137,17 @@ namespace EWatch.Tests
 		[Fact]
 		public void DisconnectButtonEndsConnection()
 		{
-			using (new TestService("{}"))
+			string file = NewFile();
+			using (new TestService(Config(file)))
 			using (var view = new View())
 			{
-				view.Ui(() => { View.Field<ToolStripButton>(view.Form, "toolStripButton2").PerformClick(); return 0; });
+				Thread.Sleep(500);
+				// clicked while entries are still arriving
+				File.AppendAllText(file, string.Concat(Enumerable.Range(0, 500).Select(i => "entry " + i + "\n")));
+				Assert.True(WaitFor(() => view.Ui(() => view.List.Items.Count) > 0));
+				var clicked = new ManualResetEvent(false);
+				view.Form.BeginInvoke(new Action(() => { View.Field<ToolStripButton>(view.Form, "toolStripButton2").PerformClick(); clicked.Set(); }));
+				Assert.True(clicked.WaitOne(15000), "the window hangs on disconnect");
 				Assert.Equal("EWatchView disconnected", view.Title);
 			}
 		}
