@@ -22,8 +22,8 @@ namespace EWatchCLI
 				string [] hostsplit = value.Split(':');
 				host = hostsplit[0];
 				if(hostsplit.Length == 2) {
-					// On a non-numeric port, TryParse sets port to 0 rather than keeping 31301.
-					int.TryParse(hostsplit[1], out port);
+					// A non-numeric port throws, and the parser then leaves the port unchanged.
+					port = int.Parse(hostsplit[1]);
 				}
 			}
 		}
