@@ -210,7 +210,7 @@ namespace EWatch
 
                     string type = JsonUtil.GetString(actObj, "type");
 
-                    if (_actionTypeDic.ContainsKey(type))
+                    if (type != null && _actionTypeDic.ContainsKey(type))
                     {
                         ba = (BaseAction) Activator.CreateInstance(_actionTypeDic[type]);
 

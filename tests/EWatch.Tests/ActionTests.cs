@@ -1,9 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using EWatch.Actions;
+using EWatch.Models;
 using Xunit;
 using static EWatch.Tests.TestSupport;
 
@@ -81,7 +84,7 @@ namespace EWatch.Tests
 		[Fact]
 		public void MantisFilesReportAndFailsOnUnknownProjectOrPassword()
 		{
-			var info = new ProcessStartInfo("python3", "\"" + Path.Combine(Root, "stubs/mantis.py") + "\" --port 18989 --user ew --password secret --project 1=Alpha --project 2=Beta");
+			var info = new ProcessStartInfo("python3", "\"" + Path.Combine(Root, "stubs/mantis.py") + "\" --port 18989 --user ew --password \"s&cret+1=%\" --project 1=Alpha --project 2=Beta");
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
 			info.RedirectStandardError = true;
@@ -98,8 +101,8 @@ namespace EWatch.Tests
 					string file = NewFile();
 					string mantis = "{ \"type\": \"mantis\", \"BaseUrl\": \"http://localhost:18989/\", \"UserID\": \"ew\", ";
 					string config = Config(file,
-						Rule("^report", mantis + "\"Password\": \"secret\", \"Project\": \"Beta\" }") + ", "
-						+ Rule("^unknown", mantis + "\"Password\": \"secret\", \"Project\": \"Gamma\" }") + ", "
+						Rule("^report", mantis + "\"Password\": \"s&cret+1=%\", \"Project\": \"Beta\" }") + ", "
+						+ Rule("^unknown", mantis + "\"Password\": \"s&cret+1=%\", \"Project\": \"Gamma\" }") + ", "
 						+ Rule("^wrong", mantis + "\"Password\": \"guess\", \"Project\": \"Beta\" }"));
 					using (var service = new TestService(config))
 					{
@@ -108,6 +111,10 @@ namespace EWatch.Tests
 						Assert.True(WaitFor(() => reports.TryPeek(out report)), service.Logged());
 						Assert.Contains("\"project\": \"Beta\", \"summary\": \"report disk full\"", report);
 						Assert.Contains("source:\\t" + file + "\\r\\nreport disk full", report);
+
+						// an entry without a timestamp is reported too
+						new ActionMantis { BaseUrl = "http://localhost:18989/", UserID = "ew", Password = "s&cret+1=%", Project = "Beta" }.Execute(new LogData { Message = "no time" });
+						Assert.True(WaitFor(() => reports.ToArray().Any(r => r.Contains("\"summary\": \"no time\""))));
 
 						Append(file, "unknown project");
 						Append(file, "wrong password");

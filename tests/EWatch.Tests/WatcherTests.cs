@@ -64,7 +64,8 @@ namespace EWatch.Tests
 				{
 					EventLog.CreateEventSource("EWatchTest", "Application");
 				}
-				using (var service = new TestService("{ \"EventLog\": { \"Application\": [ { \"logLevel\": \"E\", \"eventId\": \"42\", " + Nop + " } ] } }"))
+				var service = new TestService("{ \"EventLog\": { \"Application\": [ { \"logLevel\": \"E\", \"eventId\": \"42\", " + Nop + " } ] } }");
+				using (service)
 				{
 					EventLog.WriteEntry("EWatchTest", "disk warning", EventLogEntryType.Warning, 42);
 					EventLog.WriteEntry("EWatchTest", "disk broken", EventLogEntryType.Error, 42);
@@ -72,6 +73,10 @@ namespace EWatch.Tests
 					Assert.Contains("\"Source\":\"EWatchTest\",\"Code\":42", service.Logged());
 					Assert.DoesNotContain("disk warning", service.Logged());
 				}
+				// a stopped service no longer handles entries
+				EventLog.WriteEntry("EWatchTest", "after the stop", EventLogEntryType.Error, 42);
+				Thread.Sleep(2000);
+				Assert.DoesNotContain("after the stop", service.Logged());
 			}
 			finally
 			{
@@ -95,6 +100,15 @@ namespace EWatch.Tests
 
 				service.Continue();
 				Assert.True(WaitFor(() => service.Logged().Contains("while paused")), service.Logged());
+
+				// a stop while paused ends the watch thread
+				service.Pause();
+				Thread.Sleep(2000);
+				var stop = new Thread(service.StopWatch);
+				stop.Start();
+				bool stopped = stop.Join(10000);
+				service.Continue();
+				Assert.True(stopped, "the stop hangs while paused");
 			}
 		}
 	}

@@ -51,13 +51,15 @@ namespace EWatch.Actions
 
             log.DebugFormat("Run : {0}", cmd);
 
-            Process p = Process.Start(psInfo);
-            // Blocks until the command exits. A non-zero exit code is reported as an action
-            // failure.
-            p.WaitForExit();
-            if (p.ExitCode != 0)
+            using (Process p = Process.Start(psInfo))
             {
-                throw new Exception(string.Format("exitcode={0}", p.ExitCode));
+                // Blocks until the command exits. A non-zero exit code is reported as an action
+                // failure.
+                p.WaitForExit();
+                if (p.ExitCode != 0)
+                {
+                    throw new Exception(string.Format("exitcode={0}", p.ExitCode));
+                }
             }
         }
 

@@ -21,7 +21,7 @@ namespace EWatch.Actions
                 return string.Format("{0}:{1}", _destinationHost, _destinationPort);
             }
             // "host" alone gets port 31300. A port that fails to parse leaves the port at 0, since
-            // TryParse writes 0 on failure.
+            // TryParse writes 0 on failure, and Validate refuses it.
             set 
             {
                 string[] values = value.Split(':');
@@ -41,7 +41,7 @@ namespace EWatch.Actions
 
         public override bool Validate()
         {
-            if (Util.IsNullOrEmpty(this.Destination))
+            if (Util.IsNullOrEmpty(this._destinationHost) || this._destinationPort == 0)
             {
                 return false;
             }
@@ -53,8 +53,6 @@ namespace EWatch.Actions
         {
             byte[] buf = Encoding.UTF8.GetBytes(param.ToString());
 
-            UdpClient client = new UdpClient();
-
             IPAddress[] addresses = Dns.GetHostAddresses(_destinationHost);
 
             // Only the first IPv4 address is used; IPv6 results are skipped. No IPv4 address ends
@@ -65,7 +63,10 @@ namespace EWatch.Actions
                 {
                     if (address.AddressFamily == AddressFamily.InterNetwork)
                     {
-                        client.Send(buf, buf.Length, new IPEndPoint(address, _destinationPort));
+                        using (UdpClient client = new UdpClient())
+                        {
+                            client.Send(buf, buf.Length, new IPEndPoint(address, _destinationPort));
+                        }
                         return;
                     }
                 }

@@ -68,7 +68,7 @@ namespace EWatch.Actions
             Request("login.php", null);
 
             // do login
-            Request("login.php", string.Format("username={0}&password={1}&secure_session=on", UserID, Password));
+            Request("login.php", string.Format("username={0}&password={1}&secure_session=on", HttpUtility.UrlEncode(UserID), HttpUtility.UrlEncode(Password)));
         }
 
         private string GetProjectID()
@@ -135,8 +135,7 @@ namespace EWatch.Actions
             byte[] byts = null;
             if (!Util.IsNullOrEmpty(postData))
             {
-                // The body is sent as ASCII. Login values are not URL-encoded, unlike summary and
-                // description.
+                // The body is sent as ASCII. Login values, summary and description are URL-encoded.
                 byts = Encoding.ASCII.GetBytes(postData);
             }
 
@@ -169,8 +168,8 @@ namespace EWatch.Actions
         private string GetDescription(LogData data)
         {
             StringBuilder buf = new StringBuilder();
-            // Throws when TimeStamp is null, because Value is read unconditionally.
-            buf.AppendFormat("Time:\t{0}\r\n", data.TimeStamp.Value.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+            // An entry without a timestamp gets the current time, as in ActionExecute.
+            buf.AppendFormat("Time:\t{0}\r\n", (data.TimeStamp ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss.fff"));
 
             if (!Util.IsNullOrEmpty(data.Level))
             {

@@ -41,7 +41,6 @@ namespace EWatch.Actions
 
             byte[] buf = Encoding.UTF8.GetBytes(str);
 
-            UdpClient client = new UdpClient();
             IPAddress[] addresses = Dns.GetHostAddresses(RemoteHost);
 
             if (addresses.Length > 0)
@@ -50,7 +49,10 @@ namespace EWatch.Actions
                 {
                     if (address.AddressFamily == AddressFamily.InterNetwork)
                     {
-                        client.Send(buf, buf.Length, new IPEndPoint(address, 514));
+                        using (UdpClient client = new UdpClient())
+                        {
+                            client.Send(buf, buf.Length, new IPEndPoint(address, 514));
+                        }
                         return;
                     }
                 }
@@ -91,8 +93,8 @@ namespace EWatch.Actions
         {
             if (timestamp.HasValue)
             {
-                // The "##" format leaves days 1 to 9 as a single digit.
-                return string.Format("{0} {1} {2}", Util.GetMonthString(timestamp.Value.Month), timestamp.Value.Day.ToString("##"), timestamp.Value.ToString("HH:mm:ss"));
+                // Days 1 to 9 are padded with a space, as in "Mar  5".
+                return string.Format("{0} {1,2} {2}", Util.GetMonthString(timestamp.Value.Month), timestamp.Value.Day, timestamp.Value.ToString("HH:mm:ss"));
             }
 
             return null;

@@ -54,15 +54,18 @@ namespace EWatch.Utils
         {
             // 行数の最大文字列数を超えるとき、折り返しを行う。
 
+            // An encoded word is open in the line unless this piece starts a new one.
+            bool open = _encode && !value.StartsWith(EncodePrefix, StringComparison.Ordinal);
+
             if (_stringBuilder.Length + value.Length + (_encode ? EncodeSuffix.Length : 0) > MaxCharsInLine)
             {
                 // When a line breaks inside an encoded word, the word is closed here and reopened
                 // on the next line, so every line holds only complete encoded words. The next line
                 // starts with a space so it reads as a continuation.
-                _stringBuilder.Append(_encode ? EncodeSuffix : string.Empty);
+                _stringBuilder.Append(open ? EncodeSuffix : string.Empty);
                 Flush();
                 _stringBuilder.Append(" ");
-                _stringBuilder.Append(_encode ? EncodePrefix : string.Empty);
+                _stringBuilder.Append(open ? EncodePrefix : string.Empty);
             }
 
             // A single piece longer than the limit is still appended whole, so such a line can
@@ -72,18 +75,25 @@ namespace EWatch.Utils
 
         private void AppendBase64(string value)
         {
-            string base64 = Convert.ToBase64String(Encoding.GetBytes(value));
+            byte[] bytes = Encoding.GetBytes(value);
+            string base64 = Convert.ToBase64String(bytes);
 
             _encode = true;
 
             // Chunks of 4 characters keep line breaks on Base64 quantum boundaries. For example, 6
             // bytes give 8 characters and 2 chunks, with the prefix on the first chunk and the
-            // suffix on the last.
-            for (int i = 0; i < base64.Length; i += 4)
+            // suffix on the last. A chunk grows by whole quanta until its bytes end where a UTF-8
+            // character starts, so no character is split between two encoded words.
+            for (int i = 0, n; i < base64.Length; i += n)
             {
+                n = 4;
+                while (i + n < base64.Length && (bytes[(i + n) / 4 * 3] & 0xC0) == 0x80)
+                {
+                    n += 4;
+                }
                 AppendAscii((i == 0 ? EncodePrefix : string.Empty) +
-                            base64.Substring(i, Math.Min(4, base64.Length - i)) +
-                            (i + 4 >= base64.Length ? EncodeSuffix : string.Empty));
+                            base64.Substring(i, Math.Min(n, base64.Length - i)) +
+                            (i + n >= base64.Length ? EncodeSuffix : string.Empty));
             }
 
             _encode = false;

@@ -73,8 +73,8 @@ namespace EWatch.Utils
 				foreach (Type type in assembly.GetTypes())
 				{
 					// Keeps only direct subclasses of a class named BaseAction; deeper descendants
-					// are skipped, and a type with no namespace throws here.
-					if (type.Namespace.Equals(nameSpaceName) && type.BaseType.Name.Equals("BaseAction"))
+					// are skipped, as are types with no namespace or no base type (interfaces).
+					if (nameSpaceName.Equals(type.Namespace) && type.BaseType != null && type.BaseType.Name.Equals("BaseAction"))
 					{
 						list.Add(type);
 					}

@@ -30,7 +30,8 @@ namespace EWatch.Watchers
 
 		public override void Dispose()
 		{
-			
+			this.eventLog.EnableRaisingEvents = false;
+			this.eventLog.Dispose();
 		}
 
 		/// <summary>

@@ -70,6 +70,7 @@ namespace EWatch.Watchers
 						this.log.ErrorFormat("Receive error : {0}", ex.Message);
 					}
 				}
+				receiver.Close();
 			}
 			catch (Exception ex)
 			{

@@ -36,8 +36,8 @@ namespace EWatch.Watchers
 			this.suspend = false;
 			while (!stopRunning)
 			{
-				// Wakes when Resume signals the event; Suspend resets it before setting the flag
-				// so the next wait blocks.
+				// Wakes when Resume or Stop signals the event; Suspend resets it before setting the
+				// flag so the next wait blocks.
 				if (suspend)
 				{
 					this.autoResetEvent.WaitOne();
@@ -65,6 +65,7 @@ namespace EWatch.Watchers
 		public void Stop()
 		{
 			this.stopRunning = true;
+			this.autoResetEvent.Set();
 		}
 
 		public void Suspend()
