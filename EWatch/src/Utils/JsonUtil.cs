@@ -24,9 +24,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				JToken jsonToken = jsonObject2[name];
-				return jsonToken != null;
+				return ((JObject)jsonObject)[name] != null;
 			}
 
 			return false;
@@ -36,9 +34,8 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
 				// An absent property gives null here, because the cast from a null token is null.
-				return (string)jsonObject2[name];
+				return (string)((JObject)jsonObject)[name];
 			}
 			return null;
 		}
@@ -47,8 +44,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				JToken jsonToken = jsonObject2[name];
+				JToken jsonToken = ((JObject)jsonObject)[name];
 				if (jsonToken != null)
 				{
 					// A present but non-numeric value throws on this cast; only a missing key
@@ -63,8 +59,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				JToken jsonToken = jsonObject2[name];
+				JToken jsonToken = ((JObject)jsonObject)[name];
 				if (jsonToken != null)
 				{
 					return (double)jsonToken;
@@ -77,8 +72,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				JToken jsonToken = jsonObject2[name];
+				JToken jsonToken = ((JObject)jsonObject)[name];
 				if (jsonToken != null)
 				{
 					// A string value is parsed to DateTime by the cast and throws if it cannot be
@@ -93,9 +87,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				return jsonObject2[name];
-
+				return ((JObject)jsonObject)[name];
 			}
 			return null;
 		}
@@ -104,9 +96,8 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JArray))
 			{
-				JArray jsonArray = (JArray)jsonObject;
 				// An index outside the array throws instead of returning null.
-				return jsonArray[index];
+				return ((JArray)jsonObject)[index];
 			}
 			return null;
 		}
@@ -115,10 +106,9 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
 				// Throws if the property exists but is not an array; a missing property returns
 				// null.
-				return (JArray)jsonObject2[name];
+				return (JArray)((JObject)jsonObject)[name];
 			}
 			return null;
 		}
@@ -127,8 +117,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JArray))
 			{
-				JArray jsonArray = (JArray)jsonObject;
-				return (JArray)jsonArray[index];
+				return (JArray)((JArray)jsonObject)[index];
 			}
 			return null;
 		}
@@ -140,8 +129,7 @@ namespace EWatch.Utils
 		{
 			if (jsonObject.GetType() == typeof(JArray))
 			{
-				JArray jsonArray = (JArray)jsonObject;
-				return jsonArray.Count;
+				return ((JArray)jsonObject).Count;
 			}
 			return 0;
 		}
@@ -151,8 +139,7 @@ namespace EWatch.Utils
 			List<string> names = new List<string>();
 			if (jsonObject.GetType() == typeof(JObject))
 			{
-				JObject jsonObject2 = (JObject)jsonObject;
-				foreach (JProperty prop in jsonObject2.Properties())
+				foreach (JProperty prop in ((JObject)jsonObject).Properties())
 				{
 					names.Add(prop.Name);
 				}
