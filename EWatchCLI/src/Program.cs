@@ -51,9 +51,9 @@ namespace EWatchCLI
                 // サーバへコマンドを送信
                 program.Execute(cmds);
             }
-            catch (Exception ppe) {
-                Console.WriteLine(ppe.Message);
-                Console.WriteLine(ppe.StackTrace);
+            catch (Exception e) {
+                Console.WriteLine(e.Message);
+                Console.WriteLine(e.StackTrace);
                 Environment.Exit (9);
             }
         }
@@ -127,7 +127,7 @@ namespace EWatchCLI
                     int target = stream.ReadByte();
                     // Bytes are gathered up to LF and then decoded together, so multibyte UTF-8
                     // characters are not split; every CR is removed afterwards.
-                    if (  target == -1 || target == (int)'\n') {
+                    if (  target == -1 || target == '\n') {
                         break;
                     }
                     ms.WriteByte( (byte) (target & 0xFF));

@@ -17,11 +17,11 @@ namespace EWatch.Utils
                 while (true)
                 {
                     int r = stream.ReadByte();
-                    if (r == -1 || r == 10)
+                    if (r == -1 || r == '\n')
                     {
                         break;
                     }
-                    memoryStream.WriteByte((byte) (r & (int) byte.MaxValue));
+                    memoryStream.WriteByte((byte) r);
                 }
                 byte[] bytes = memoryStream.ToArray();
                 if (bytes.Length <= 0)

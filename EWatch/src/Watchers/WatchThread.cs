@@ -83,27 +83,27 @@ namespace EWatch.Watchers
 		private void CreateWatchers()
 		{
 			this.watchers = new List<BaseWatcher>();
-			var list = this.config.EventLog;
-			foreach (string name in list.Keys)
+			var eventLogs = this.config.EventLog;
+			foreach (string name in eventLogs.Keys)
 			{
-				var watcher = new EventLogWatcher(name, list[name]);
+				var watcher = new EventLogWatcher(name, eventLogs[name]);
 				watchers.Add(watcher);
 			}
 			{
-				var l_list = this.config.File;
-				foreach (string name in l_list.Keys)
+				var files = this.config.File;
+				foreach (string name in files.Keys)
 				{
 					var fae = FileAndEncoding.Parse(name);
-					var watcher = new FileWatcher(fae.File, fae.Encoding, l_list[name]);
+					var watcher = new FileWatcher(fae.File, fae.Encoding, files[name]);
 					this.watchers.Add(watcher);
 				}
 			}
 			{
-				var l_list = this.config.Syslog;
-				foreach (string name in l_list.Keys)
+				var syslogs = this.config.Syslog;
+				foreach (string name in syslogs.Keys)
 				{
 					// Each syslog key is a port and starts its own listening thread.
-					var watcher = new SyslogServer(name, l_list[name]);
+					var watcher = new SyslogServer(name, syslogs[name]);
 					this.watchers.Add(watcher);
 				}
 			}

@@ -88,7 +88,7 @@ namespace EWatch.Models.Configurations
             }
 
             // code
-            if (!Util.IsNullOrEmpty((object)data.Code) && !Util.IsNullOrEmpty((object)this.EventId))
+            if (!Util.IsNullOrEmpty(data.Code) && !Util.IsNullOrEmpty(this.EventId))
             {
                 if (!this.EventId.Value.Equals(data.Code))
                 {
